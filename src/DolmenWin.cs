@@ -61,7 +61,8 @@ namespace Revit.SDK.Samples.DolwinExport.CS
                                         String[] files = Directory.GetFiles(searchdir);
                                         foreach (String file in files)
                                         {
-                                            String filetocopy = file;
+                                            // Mono joins the folder and the name with '/'.
+                                            String filetocopy = file.Replace('/', '\\');
                                             if (filetocopy.ToLower().Contains(filesearch.ToLower()))
                                             {
                                                 idxcopy = filetocopy.LastIndexOf("\\");

@@ -57,7 +57,7 @@ namespace Revit.SDK.Samples.DolwinExport.CS
                         paredid = rvtpar.AsElementId();
                         // An id that matches no element leaves the placeholder in place rather
                         // than failing.
-                        Element parel = rvtDoc.get_Element(ref paredid);
+                        Autodesk.Revit.Element parel = rvtDoc.get_Element(ref paredid);
                         if(parel != null)
                             strres = parel.Name;
                         break;

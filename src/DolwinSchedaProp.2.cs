@@ -96,9 +96,9 @@ namespace Revit.SDK.Samples.DolwinExport.CS
                         }
                 }
             ori.angolo += anglebase;
-            // Only one subtraction is made: with anglebase 0, 270 becomes 90, while values below
-            // 180 plus the small tolerance are left unchanged.
-            if (ori.angolo - 180.0 > 0.0001)
+            // 180 is subtracted while the angle is above 180: 270 becomes 90, 390 becomes 30, while
+            // values below 180 plus the small tolerance are left unchanged.
+            while (ori.angolo - 180.0 > 0.0001)
                 ori.angolo -= 180.0;
             return true;
         }

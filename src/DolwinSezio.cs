@@ -242,7 +242,7 @@ namespace Revit.SDK.Samples.DolwinExport.CS
                                 areaLetta = Convert.ToDouble(campi[0]);
                                 if (nomeSez == nomeLetto &&
                                     Math.Abs(largLetta - larg) / larg < 0.02 &&
-                                    Math.Abs(largLetta - larg) / larg < 0.02 &&
+                                    Math.Abs(alteLetta - alte) / alte < 0.02 &&
                                     Math.Abs(areaLetta - ar1) / ar1 < 0.02 &&
                                     ncont == numcont)
                                 {
@@ -1865,7 +1865,7 @@ namespace Revit.SDK.Samples.DolwinExport.CS
                                                         this.alte = altProf;
                                                         ar1 = areaProf;
                                                         iner3 = jxProf;
-                                                        iner2 = jxProf;
+                                                        iner2 = jyProf;
                                                         spessAla = 0.1 * Convert.ToDouble(campi[14]);
                                                         spess3 = 0.1 * Convert.ToDouble(campi[15]);
                                                         spess2 = 0.1 * Convert.ToDouble(campi[16]);
