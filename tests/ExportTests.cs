@@ -70,5 +70,50 @@ namespace DolwinExport.Tests
                     Assert.Equal("1  1  2  1  1  1  1", Fixture.Lines(Path.Combine(root, "lavori", "esempio", "aste"))[1]);
                 }
         }
+
+        [Fact]
+        public void CreateJobDirMakesTheFoldersAndCopiesTheTemplateFiles()
+        {
+            string root = Fixture.ProgramFolder();
+            File.WriteAllText(Path.Combine(root, "progra", "NEW_JOB"), "REM modello\\dati_generali\nmodello\\tabelle_carichi\nmodello\\tabelle_comb.*\n");
+            DolmenWin.diroot = root;
+            DolmenWin.pathlavori = root + "\\lavori";
+            Assert.True(DolmenWin.CreateJobDir(DolmenWin.pathlavori + "\\nuovo"));
+            string job = Path.Combine(root, "lavori", "nuovo");
+            foreach (string sub in new[] { "acciai", "cemarm", "tabelle" })
+                Assert.True(Directory.Exists(Path.Combine(job, sub)));
+            Assert.True(File.Exists(Path.Combine(job, "tabelle_carichi")));
+            Assert.True(File.Exists(Path.Combine(job, "tabelle_combinazioni")));
+            Assert.False(File.Exists(Path.Combine(job, "dati_generali")));
+        }
+
+        [Fact]
+        public void InfoSoloUSBReadsTheLastMenuLine()
+        {
+            string root = Fixture.ProgramFolder();
+            File.WriteAllText(Path.Combine(root, "Impostazioni", "dolmen.ini"), "[MENU]\nMENU.solousb  4\nMENU.lingua  2\nMENU.solousb,\t1\n");
+            DolmenWin.diroot = root;
+            Assert.True(DolmenWin.InfoSoloUSB());
+            Assert.Equal(1, DolmenWin.solousb);
+        }
+
+        [Fact]
+        public void ParameterReportGivesEachValueAsText()
+        {
+            Document doc = new Document();
+            Autodesk.Revit.Elements.Material steel = doc.Add(new Autodesk.Revit.Elements.Material { Name = "Acciaio S275" });
+            ParameterSet set = new ParameterSet
+            {
+                new Parameter("Altezza", StorageType.Double, 2.5),
+                new Parameter("Numero", StorageType.Integer, 3),
+                new Parameter("Nota", StorageType.String, "profilo"),
+                new Parameter("Materiale", StorageType.Element, steel.Id),
+                new Parameter("Altro", StorageType.Element, new ElementId(99))
+            };
+            Revit.SDK.Samples.DolwinExport.CS.DolwinExport command = new Revit.SDK.Samples.DolwinExport.CS.DolwinExport();
+            Assert.Equal("DATI TIPO SEZIONE E ALTRO\nAltezza  :  2.5\nNumero  :  3\nNota  :  profilo\nMateriale  :  Acciaio S275\nAltro  :  boh\n",
+                         command.RevitParamsSetToString(doc, set));
+            Assert.Equal("DATI TIPO SEZIONE E ALTRO\n non so nulla", command.RevitParamsSetToString(doc, new ParameterSet()));
+        }
     }
 }

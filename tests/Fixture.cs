@@ -36,3 +36,26 @@ namespace DolwinExport.Tests
         }
     }
 }
+
+namespace DolwinExport.Tests
+{
+    class Tolerance : System.Collections.Generic.IEqualityComparer<double>
+    {
+        private readonly double eps;
+
+        public Tolerance(double eps)
+        {
+            this.eps = eps;
+        }
+
+        public bool Equals(double a, double b)
+        {
+            return Math.Abs(a - b) <= eps;
+        }
+
+        public int GetHashCode(double a)
+        {
+            return 0;
+        }
+    }
+}
