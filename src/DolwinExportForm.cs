@@ -165,11 +165,11 @@ namespace Revit.SDK.Samples.DolwinExport.CS
                 Floor solaio = elemento as Floor;
                 if (solaio != null)
                 {
-                    List<int> vertici = new List<int>();
-                    if (solaio.AnalyticalModel.Curves.Count < 3 || solaio.AnalyticalModel.Curves.Count > 4 ||
-                        solaio.FloorType.CompoundStructure.Layers.Count == 0)
+                    int nvertici = solaio.AnalyticalModel.Curves.Count;
+                    int nstrati = solaio.FloorType.CompoundStructure.Layers.Count;
+                    if (nvertici < 3 || nvertici > 4 || nstrati == 0)
                     {
-                        Scrivi("Elemento " + solaio.Id.Value + " " + solaio.Name + ": non esportato, solaio con " + solaio.AnalyticalModel.Curves.Count + " vertici");
+                        Scrivi("Elemento " + solaio.Id.Value + " " + solaio.Name + ": non esportato, solaio con " + nvertici + " vertici e " + nstrati + " strati");
                         continue;
                     }
                     CompoundStructureLayer strato = solaio.FloorType.CompoundStructure.Layers[0];
@@ -179,6 +179,7 @@ namespace Revit.SDK.Samples.DolwinExport.CS
                     DolwinSpesso.FromRevit(strato, imat, ref spesso);
                     int ispe = libspe.Append(spesso);
 
+                    List<int> vertici = new List<int>();
                     foreach (Curve lato in solaio.AnalyticalModel.Curves)
                         vertici.Add(Nodo(lato.Tessellate()[0]));
                     DolShell guscio = new DolShell(vertici[0], vertici[1], vertici[2], vertici[vertici.Count - 1], ispe);

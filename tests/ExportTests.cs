@@ -72,6 +72,37 @@ namespace DolwinExport.Tests
         }
 
         [Fact]
+        public void ExportLogsTheMembersAndFloorsItCannotExport()
+        {
+            Document doc = new Document();
+            Autodesk.Revit.Elements.Material concrete = doc.Add(SampleModel.NewMaterial("Calcestruzzo", 1, 30000, 0.2, 12500, 1e-5, 25000));
+            Autodesk.Revit.Symbols.FamilySymbol noSection = doc.Add(new Autodesk.Revit.Symbols.FamilySymbol { Name = "Senza sezione" });
+            Autodesk.Revit.Elements.FamilyInstance column = doc.Add(new Autodesk.Revit.Elements.FamilyInstance(noSection,
+                Autodesk.Revit.Structural.Enums.StructuralType.Column, SampleModel.Point(0, 0, 0), SampleModel.Point(0, 0, 300)));
+            column.AnalyticalModel.Profile = null;
+            column.Location = new LocationPoint();
+            SampleModel.SetMember(column, concrete, Autodesk.Revit.Structural.Enums.Material.Concrete, -1001538, new int[12]);
+            Autodesk.Revit.Symbols.FloorType floorType = doc.Add(new Autodesk.Revit.Symbols.FloorType { Name = "Solaio" });
+            floorType.CompoundStructure.Layers.Add(new Autodesk.Revit.Elements.CompoundStructureLayer { Thickness = 0.5, Material = concrete });
+            doc.Add(new Autodesk.Revit.Elements.Floor(floorType, SampleModel.Point(0, 0, 0), SampleModel.Point(100, 0, 0),
+                SampleModel.Point(150, 50, 0), SampleModel.Point(100, 100, 0), SampleModel.Point(0, 100, 0)));
+
+            string root = Fixture.ProgramFolder();
+            using (DolwinExportForm form = new DolwinExportForm(Fixture.CommandData(doc)))
+            {
+                form.textDiroot.Text = root;
+                form.textLavoro.Text = "scarti";
+                Assert.True(form.Esporta());
+            }
+            string job = Path.Combine(root, "lavori", "scarti");
+            Assert.Equal(new[] { "0" }, Fixture.Lines(Path.Combine(job, "aste")));
+            Assert.Equal(new[] { "0" }, Fixture.Lines(Path.Combine(job, "gusci")));
+            string log = File.ReadAllText(Path.Combine(job, "DolmenExport_log.txt"));
+            Assert.Contains("Senza sezione: non esportato", log);
+            Assert.Contains("Solaio: non esportato, solaio con 5 vertici", log);
+        }
+
+        [Fact]
         public void CreateJobDirMakesTheFoldersAndCopiesTheTemplateFiles()
         {
             string root = Fixture.ProgramFolder();
