@@ -21,24 +21,24 @@ namespace DolwinExport.Tests
                 form.textLavoro.Text = "esempio";
                 Assert.True(form.Esporta());
                 string job = Path.Combine(root, "lavori", "esempio");
-                string[] nodi = Fixture.Lines(Path.Combine(job, "nodi"));
+                string[] nodi = File.ReadAllLines(Path.Combine(job, "nodi"));
                 Assert.Equal("6", nodi[0]);
                 Assert.Equal("4  500  0  300", nodi[4]);
-                string[] aste = Fixture.Lines(Path.Combine(job, "aste"));
+                string[] aste = File.ReadAllLines(Path.Combine(job, "aste"));
                 Assert.Equal("4", aste[0]);
                 Assert.Equal("1  1  2  1  1  1  1", aste[1]);
                 Assert.Equal("4  1  4  3  2  1  1", aste[4]);
-                string[] sezioni = Fixture.Lines(Path.Combine(job, "sezioni"));
+                string[] sezioni = File.ReadAllLines(Path.Combine(job, "sezioni"));
                 Assert.Equal(new[] { "3", "1", "R", "1", "50      30     0" }, new[] { sezioni[0], sezioni[1], sezioni[2], sezioni[3], sezioni[4] });
                 Assert.StartsWith("1500 ", sezioni[6]);
                 Assert.Equal("P_IPE200", sezioni[16]);
-                string[] materiali = Fixture.Lines(Path.Combine(job, "materiali"));
+                string[] materiali = File.ReadAllLines(Path.Combine(job, "materiali"));
                 Assert.Equal(300000.0, Convert.ToDouble(materiali[2].Split(' ')[0]), 3);
                 Assert.EndsWith("Calcestruzzo", materiali[3]);
                 Assert.Equal(2100000.0, Convert.ToDouble(materiali[5].Split(' ')[0]), 3);
-                Assert.Equal(new[] { "1", "1  2  4  5  6  1" }, Fixture.Lines(Path.Combine(job, "gusci")));
-                Assert.Equal(new[] { "1", "1", "1", "20     20     0    " }, Fixture.Lines(Path.Combine(job, "spessori")));
-                Assert.Equal("1  Pilastro 30x50  1  1  S", Fixture.Lines(Path.Combine(job, "elcost"))[1]);
+                Assert.Equal(new[] { "1", "1  2  4  5  6  1" }, File.ReadAllLines(Path.Combine(job, "gusci")));
+                Assert.Equal(new[] { "1", "1", "1", "20     20     0    " }, File.ReadAllLines(Path.Combine(job, "spessori")));
+                Assert.Equal("1  Pilastro 30x50  1  1  S", File.ReadAllLines(Path.Combine(job, "elcost"))[1]);
                 Assert.True(File.Exists(Path.Combine(job, "dati_generali")));
                 string log = File.ReadAllText(Path.Combine(job, "DolmenExport_log.txt"));
                 Assert.StartsWith("ESPORTAZIONE DATI DA REVIT STRUCTURE A DOLMEN WIN", log);
@@ -62,12 +62,12 @@ namespace DolwinExport.Tests
                     Assert.True(form.Esporta());
                     for (int i = 0; i < libraries.Length; i++)
                     {
-                        string count = Fixture.Lines(Path.Combine(root, "lavori", "esempio", libraries[i]))[0];
+                        string count = File.ReadAllLines(Path.Combine(root, "lavori", "esempio", libraries[i]))[0];
                         if (pass == 0) first[i] = count;
                         else Assert.Equal(first[i], count);
                     }
                     // numbering starts again from 1
-                    Assert.Equal("1  1  2  1  1  1  1", Fixture.Lines(Path.Combine(root, "lavori", "esempio", "aste"))[1]);
+                    Assert.Equal("1  1  2  1  1  1  1", File.ReadAllLines(Path.Combine(root, "lavori", "esempio", "aste"))[1]);
                 }
         }
 
@@ -95,8 +95,8 @@ namespace DolwinExport.Tests
                 Assert.True(form.Esporta());
             }
             string job = Path.Combine(root, "lavori", "scarti");
-            Assert.Equal(new[] { "0" }, Fixture.Lines(Path.Combine(job, "aste")));
-            Assert.Equal(new[] { "0" }, Fixture.Lines(Path.Combine(job, "gusci")));
+            Assert.Equal(new[] { "0" }, File.ReadAllLines(Path.Combine(job, "aste")));
+            Assert.Equal(new[] { "0" }, File.ReadAllLines(Path.Combine(job, "gusci")));
             string log = File.ReadAllText(Path.Combine(job, "DolmenExport_log.txt"));
             Assert.Contains("Senza sezione: non esportato", log);
             Assert.Contains("Solaio: non esportato, solaio con 5 vertici", log);

@@ -29,11 +29,6 @@ namespace DolwinExport.Tests
         {
             return new ExternalCommandData { Application = new Application { ActiveDocument = doc } };
         }
-
-        public static string[] Lines(string file)
-        {
-            return File.ReadAllLines(file);
-        }
     }
 }
 

@@ -74,8 +74,9 @@ namespace Autodesk.Revit.Elements
         public Autodesk.Revit.Geometry.Element get_Geometry(Options options)
         {
             XYZArray ends = AnalyticalModel.Curve.Tessellate();
-            XYZ axis = Unit(new XYZ(ends[1].X - ends[0].X, ends[1].Y - ends[0].Y, ends[1].Z - ends[0].Z));
-            double length = Math.Sqrt(Math.Pow(ends[1].X - ends[0].X, 2) + Math.Pow(ends[1].Y - ends[0].Y, 2) + Math.Pow(ends[1].Z - ends[0].Z, 2));
+            XYZ along = new XYZ(ends[1].X - ends[0].X, ends[1].Y - ends[0].Y, ends[1].Z - ends[0].Z);
+            double length = Math.Sqrt(along.X * along.X + along.Y * along.Y + along.Z * along.Z);
+            XYZ axis = Unit(along);
             bool column = StructuralType == StructuralType.Column;
 
             Solid prism = new Solid();
