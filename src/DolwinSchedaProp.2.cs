@@ -70,9 +70,9 @@ namespace Revit.SDK.Samples.DolwinExport.CS
             {
                 Location l = m.Location;
                 LocationPoint p = l as LocationPoint;
-                A = p.Rotation;
+                A = p == null ? 0.0 : p.Rotation;
                 // Columns take the placement rotation plus 90 degrees; e.g. a rotation giving 30
-                // becomes 120.
+                // becomes 120. A slanted column has no placement point and takes no rotation.
                 ori.angolo = 90 + RvtToDolUnit.Angle(A);
             }
             else
@@ -83,7 +83,7 @@ namespace Revit.SDK.Samples.DolwinExport.CS
                     // negated; if none matches the angle stays 0.
                     foreach (Parameter par in m.Parameters)
                         if ((par.Definition.ParameterType == ParameterType.Angle) &&
-                            (par.StorageType == StorageType.String))
+                            (par.StorageType == StorageType.Double))
                         {
                             Int32 gr;
                             gr = (Int32)(par.Definition.ParameterGroup);

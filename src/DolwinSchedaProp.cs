@@ -203,9 +203,10 @@ namespace Revit.SDK.Samples.DolwinExport.CS
             if (appost.Length > 3)
             {
                 // The comment is taken from the raw line starting at its first word, so inner
-                // spacing is kept. IndexOf finds the first occurrence, which may fall inside an
-                // earlier number.
-                int idx4 = linea.IndexOf(appost[3]);
+                // spacing is kept. The word is looked for after the three numbers.
+                int idx4 = 0;
+                for (int k = 0; k < 3; k++) idx4 = linea.IndexOf(appost[k], idx4) + appost[k].Length;
+                idx4 = linea.IndexOf(appost[3], idx4);
                 commento = linea.Substring(idx4).Trim();
             }
             else
@@ -216,7 +217,10 @@ namespace Revit.SDK.Samples.DolwinExport.CS
             gamma = Convert.ToDouble(appost[1]);
             if (appost.Length > 2)
             {
-                int idx3 = linea.IndexOf(appost[2]);
+                // The description is looked for after the two numbers.
+                int idx3 = 0;
+                for (int k = 0; k < 2; k++) idx3 = linea.IndexOf(appost[k], idx3) + appost[k].Length;
+                idx3 = linea.IndexOf(appost[2], idx3);
                 // Spaces in the description become underscores, so it stays a single token when
                 // the record is written back.
                 descri = linea.Substring(idx3).Trim().Replace(' ', '_');

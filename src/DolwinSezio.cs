@@ -455,7 +455,7 @@ namespace Revit.SDK.Samples.DolwinExport.CS
             {
                 foreach (Autodesk.Revit.Parameter parametro in FamInst.Parameters)
                 {
-                    if (parametro.StorageType == Autodesk.Revit.Parameters.StorageType.String &&
+                    if (parametro.StorageType == Autodesk.Revit.Parameters.StorageType.Double &&
                         parametro.Definition.ParameterType == Autodesk.Revit.Parameters.ParameterType.Angle)
                     {
                         if ((int)parametro.Definition.ParameterGroup == GRUPPOROTAZIONE)
@@ -1012,9 +1012,9 @@ namespace Revit.SDK.Samples.DolwinExport.CS
                                             if (Math.Sqrt(dx * dx + dy * dy) < 0.01)
                                             {
                                                 // il lato precede il primo punto
-                                                for (ip = quantipunti - 1; ip >= 0; ip--)
+                                                for (ip = quantipunti - 1; ip >= inizioCont; ip--)
                                                 {
-                                                    // The stored points move up by np - 1 slots to make
+                                                    // The points of this contour move up by np - 1 slots to make
                                                     // room in front for the new edge. Shifting starts
                                                     // from the last point so nothing is overwritten
                                                     // before it has been moved.

@@ -734,12 +734,14 @@ namespace Revit.SDK.Samples.DolwinExport.CS
             int i, j;
             double akk2, akk3;
             // Needs ninte >= 1. Once the insertion changes the first or last entry, the reference
-            // line also changes.
-            akk3 = Ascissa(intx, inty, leinte[0, 0], leinte[0, 1], leinte[ninte-1, 0], leinte[ninte-1, 1]);
+            // line also changes. With a single entry the line runs from it to the new point.
+            double finex = ninte > 1 ? leinte[ninte-1, 0] : intx;
+            double finey = ninte > 1 ? leinte[ninte-1, 1] : inty;
+            akk3 = Ascissa(intx, inty, leinte[0, 0], leinte[0, 1], finex, finey);
             for (i = 0; i < ninte; i++)
             {
-                akk2 = Ascissa(leinte[i, 0], leinte[i, 1], leinte[0, 0], leinte[0, 1], leinte[ninte-1, 0], leinte[ninte-1, 1]);
-                if (akk2 > akk3 + 0.0000000001)
+                akk2 = Ascissa(leinte[i, 0], leinte[i, 1], leinte[0, 0], leinte[0, 1], finex, finey);
+                if (akk2 > akk3 + 0.000001)
                 {
                     for (j = ninte; j >= i; j--)
                     {

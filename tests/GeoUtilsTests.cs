@@ -73,6 +73,13 @@ namespace DolwinExport.Tests
             GeoUtils.OrdinaAscissa(ref leinte, ref ninte, 12, 0);
             Assert.Equal(4, ninte);
             Assert.Equal(new[] { 0.0, 5.0, 10.0, 12.0 }, new[] { leinte[0, 0], leinte[1, 0], leinte[2, 0], leinte[3, 0] });
+
+            double[,] single = new double[3, 2];
+            ninte = 1;
+            GeoUtils.OrdinaAscissa(ref single, ref ninte, 10, 0);
+            GeoUtils.OrdinaAscissa(ref single, ref ninte, 10, 0);
+            Assert.Equal(2, ninte);
+            Assert.Equal(10.0, single[1, 0]);
         }
 
         [Fact]

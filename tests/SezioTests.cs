@@ -92,7 +92,7 @@ namespace DolwinExport.Tests
         public void TurnsABeamSectionByItsRotationParameter()
         {
             FamilyInstance beam = Member("Trave", StructuralType.Beam, SampleModel.Rectangle(30, 60));
-            Parameter rotation = new Parameter("Rotazione sezione", StorageType.String, Math.PI / 2);
+            Parameter rotation = new Parameter("Rotazione sezione", StorageType.Double, Math.PI / 2);
             rotation.Definition.ParameterType = ParameterType.Angle;
             rotation.Definition.ParameterGroup = BuiltInParameterGroup.PG_GEOMETRY;
             beam.Parameters.Add(rotation);
@@ -136,6 +136,16 @@ namespace DolwinExport.Tests
             box.SaveLocal(job);
             Assert.True(box.InLocalArchive(job));
             Assert.Equal("2", File.ReadAllLines(Path.Combine(job, "sezio_ut"))[0]);
+
+            // the hole's edges come in another order, so some go in front of its first point
+            FamilyInstance member = Member("Scatolare", StructuralType.Column, SampleModel.Rectangle(40, 60), SampleModel.Rectangle(30, 50));
+            Autodesk.Revit.Geometry.Element geometry = member.get_Geometry(new Options());
+            Solid prism = (Solid)((Instance)geometry.Objects[0]).SymbolGeometry.Objects[0];
+            prism.Faces[0].EdgeLoops[1].Reverse(1, 3);
+            prism.Faces[1].EdgeLoops[1].Reverse(1, 3);
+            double angle = 0.0;
+            Assert.True(DolwinSezio.FromRevit(member, geometry, member.AnalyticalModel, 0, ref box, ref angle, Catalogue));
+            Assert.Equal(new object[] { 40.0, 60.0, 900.0 }, new object[] { box.larg, box.alte, Math.Round(box.ar1, 6) });
         }
 
         [Theory]

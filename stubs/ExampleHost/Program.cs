@@ -91,7 +91,7 @@ namespace ExampleHost
         {
             member.Material = kind;
             member.Parameters.Add(new Parameter("Materiale strutturale", StorageType.Element, material.Id));
-            Parameter rotation = new Parameter("Rotazione sezione", StorageType.String, 0.0);
+            Parameter rotation = new Parameter("Rotazione sezione", StorageType.Double, 0.0);
             rotation.Definition.ParameterType = ParameterType.Angle;
             rotation.Definition.ParameterGroup = BuiltInParameterGroup.PG_GEOMETRY;
             member.Parameters.Add(rotation);
