@@ -30,10 +30,7 @@ namespace DolwinExport.Tests
             return new ExternalCommandData { Application = new Application { ActiveDocument = doc } };
         }
     }
-}
 
-namespace DolwinExport.Tests
-{
     class Tolerance : System.Collections.Generic.IEqualityComparer<double>
     {
         private readonly double eps;

@@ -4,7 +4,7 @@ namespace Autodesk.Revit.Parameters
 {
     public enum StorageType { None, Integer, Double, String, Element }
 
-    public enum ParameterType { Invalid, Length, Angle }
+    public enum ParameterType { Invalid, Angle }
 
     public enum BuiltInParameterGroup
     {

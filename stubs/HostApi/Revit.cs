@@ -9,7 +9,7 @@ namespace Autodesk.Revit
 {
     public interface IExternalCommand
     {
-        enum Result { Succeeded, Failed, Cancelled }
+        enum Result { Succeeded }
 
         Result Execute(ExternalCommandData commandData, ref string message, ElementSet elements);
     }

@@ -46,7 +46,7 @@ namespace Autodesk.Revit.Structural
 
 namespace Autodesk.Revit.Structural.Enums
 {
-    public enum StructuralType { NonStructural, Beam, Brace, Column }
+    public enum StructuralType { Beam, Brace, Column }
 
     public enum Material { Concrete, Steel }
 }
