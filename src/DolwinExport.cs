@@ -53,8 +53,7 @@ namespace Revit.SDK.Samples.DolwinExport.CS
                     break;
                 case (StorageType.Element):
                     {
-                        ElementId paredid = new ElementId();
-                        paredid = rvtpar.AsElementId();
+                        ElementId paredid = rvtpar.AsElementId();
                         // An id that matches no element leaves the placeholder in place rather
                         // than failing.
                         Autodesk.Revit.Element parel = rvtDoc.get_Element(ref paredid);

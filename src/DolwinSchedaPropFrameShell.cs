@@ -68,8 +68,7 @@ namespace Revit.SDK.Samples.DolwinExport.CS
 
             if (m.StructuralType == StructuralType.Column)
             {
-                Location l = m.Location;
-                LocationPoint p = l as LocationPoint;
+                LocationPoint p = m.Location as LocationPoint;
                 A = p == null ? 0.0 : p.Rotation;
                 // Columns take the placement rotation plus 90 degrees; e.g. a rotation giving 30
                 // becomes 120. A slanted column has no placement point and takes no rotation.
@@ -85,9 +84,7 @@ namespace Revit.SDK.Samples.DolwinExport.CS
                         if ((par.Definition.ParameterType == ParameterType.Angle) &&
                             (par.StorageType == StorageType.Double))
                         {
-                            Int32 gr;
-                            gr = (Int32)(par.Definition.ParameterGroup);
-                            if (gr == (Int32)BuiltInParameterGroup.PG_GEOMETRY)
+                            if (par.Definition.ParameterGroup == BuiltInParameterGroup.PG_GEOMETRY)
                             {
                                 A = par.AsDouble();
                                 ori.angolo = -RvtToDolUnit.Angle(A);

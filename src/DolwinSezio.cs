@@ -143,7 +143,7 @@ namespace Revit.SDK.Samples.DolwinExport.CS
             string riga = sr.ReadLine();
             riga = sr.ReadLine();
             string[] campi = riga.Split(DolRead.delChars, StringSplitOptions.RemoveEmptyEntries);
-            tipo = Convert.ToString(campi[0]);
+            tipo = campi[0];
             riga = sr.ReadLine();
             campi = riga.Split(DolRead.delChars, StringSplitOptions.RemoveEmptyEntries);
             // The file stores the material index starting at 1, and memory holds it starting at 0.
