@@ -249,15 +249,15 @@ namespace Revit.SDK.Samples.DolwinExport.CS
             //Get material type and then try to cast the material element into it
             Autodesk.Revit.Elements.Material materialType = null;
             //Retrieve material type from family instance
-            foreach (Autodesk.Revit.Parameter num in famIns.Parameters)
+            foreach (Autodesk.Revit.Parameter param in famIns.Parameters)
             {
-                string paramName = num.Definition.Name;
+                string paramName = param.Definition.Name;
                 // The first parameter whose name contains "mater" is taken as the material, even
                 // if it is not an element-id parameter.
                 if (paramName.ToLower().Contains("mater"))
                 {
-                    Autodesk.Revit.ElementId ije = num.AsElementId();
-                    materialType = revapp.ActiveDocument.get_Element(ref ije) as Autodesk.Revit.Elements.Material;
+                    Autodesk.Revit.ElementId materialId = param.AsElementId();
+                    materialType = revapp.ActiveDocument.get_Element(ref materialId) as Autodesk.Revit.Elements.Material;
                     return DolwinMaterial.FromRevit(materialType, ref scheda);
                 }
             }
@@ -272,12 +272,10 @@ namespace Revit.SDK.Samples.DolwinExport.CS
             if (materialElement == null)
                 return false;   // non ci sono elementi selezionati
 
-            int id_materiale = 0;
-
-            id_materiale = materialElement.get_Parameter(BuiltInParameter.PHY_MATERIAL_PARAM_BEHAVIOR).AsInteger();
+            int comportamento = materialElement.get_Parameter(BuiltInParameter.PHY_MATERIAL_PARAM_BEHAVIOR).AsInteger();
 
             // Only materials with behaviour value 0 are exported; any other value is rejected.
-            if(id_materiale != 0)
+            if(comportamento != 0)
                 return false;   //lavoro solo su assetclass tipo generico 
 
             Autodesk.Revit.Parameter classp = materialElement.get_Parameter(BuiltInParameter.PHY_MATERIAL_PARAM_TYPE);
