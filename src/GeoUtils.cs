@@ -253,7 +253,7 @@ namespace Revit.SDK.Samples.DolwinExport.CS
             modu_p2 = fuorifil[0] * dirsegm[0] + fuorifil[1] * dirsegm[1] + fuorifil[2] * dirsegm[2];
             // The projections from the two ends have opposite signs only when the foot of the
             // perpendicular lies between P1s and P2s.
-            if (modu_p1 * modu_p2 < 0.0F)
+            if (modu_p1 * modu_p2 < 0.0)
                 come = dove.DENTRO;
             else
                 come = dove.FUORI;
@@ -290,7 +290,7 @@ namespace Revit.SDK.Samples.DolwinExport.CS
                 modulo += Vris[k] * Vris[k];
             modulo = Math.Abs(modulo);
             if (modulo < 1.0E-8)
-                return (-1.0F);
+                return (-1.0);
 
             modulo = Math.Sqrt(modulo);
             for (k = 0; k < 3; k++)
@@ -426,12 +426,11 @@ namespace Revit.SDK.Samples.DolwinExport.CS
             }
 
             if (x > minx && x < maxx && y > miny && y < maxy)
-              if (x > minx && x < maxx && y > miny && y < maxy)
               {
                 segmretta[0, 0] = x;
                 segmretta[0, 1] = y;
-                // The ray ends only 5 units to the right of the point, so crossings farther out
-                // are missed. Contours wider than that can be misclassified.
+                // Intfil takes the whole line through these two points, so the 5 units give only
+                // its direction; the sign test below keeps the crossings on one side.
                 segmretta[1, 0] = x + 5.0;    // il punto (x+5, y) viene assunto di coordinate sufficientemente esterne al contorno
                 segmretta[1, 1] = y;
                 int nint = 0;
@@ -519,7 +518,6 @@ namespace Revit.SDK.Samples.DolwinExport.CS
             }
 
             if (x > minx && x < maxx && y > miny && y < maxy)
-                if (x > minx && x < maxx && y > miny && y < maxy)
                 {
                     segmretta[0, 0] = x;
                     segmretta[0, 1] = y;
@@ -620,7 +618,7 @@ namespace Revit.SDK.Samples.DolwinExport.CS
             if (Math.Abs(anglir - anglis) < 0.0001 || Math.Abs(Math.Abs(anglir - anglis) - Math.PI) < 0.0001)
                 return false;
 
-            if (Math.Abs(asegr * bsegs - asegs * bsegr) == 0.0 || asegr * bsegs - asegs * bsegr == 0.0)
+            if (asegr * bsegs - asegs * bsegr == 0.0)
                 return false;
             
             intx = (bsegr * csegs - bsegs * csegr) / (asegr * bsegs - asegs * bsegr);
