@@ -15,7 +15,7 @@ namespace Revit.SDK.Samples.DolwinExport.CS
         public abstract bool Equals(DolwinSchedaProp prop1);
         public abstract void Copy(DolwinSchedaProp prop1);
         public abstract void ReadFromFile(StreamReader sr);
-        public abstract void WriteToFile(StreamWriter sr);
+        public abstract void WriteToFile(StreamWriter sw);
     }
     /// <summary>
     /// Fixed-capacity library backed by a caller-supplied array. Slots must already be constructed,
@@ -233,13 +233,13 @@ namespace Revit.SDK.Samples.DolwinExport.CS
         /// Layout: id line, then "E nu G comment", then "alpha gamma description". ReadFromFile
         /// expects exactly this.
         /// </summary>
-        public override void WriteToFile(StreamWriter sr)
+        public override void WriteToFile(StreamWriter sw)
         {
-            sr.WriteLine("{0:d}", nome);
-            sr.Write("{0:g}      {1:g}     {2:g}    ", modela, nu, g);
-            sr.WriteLine(commento);
-            sr.Write("{0:g}      {1:g}      ", alfa, gamma);
-            sr.WriteLine(descri);
+            sw.WriteLine("{0:d}", nome);
+            sw.Write("{0:g}      {1:g}     {2:g}    ", modela, nu, g);
+            sw.WriteLine(commento);
+            sw.Write("{0:g}      {1:g}      ", alfa, gamma);
+            sw.WriteLine(descri);
         }
 
         public static bool FromRevit(Autodesk.Revit.Application revapp,

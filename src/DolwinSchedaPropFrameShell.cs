@@ -49,11 +49,11 @@ namespace Revit.SDK.Samples.DolwinExport.CS
         }
 
 
-        public override void WriteToFile(System.IO.StreamWriter sr)
+        public override void WriteToFile(System.IO.StreamWriter sw)
         {
             // Writes only the angle; the record number is not written, matching ReadFromFile which
             // reads one line.
-            sr.WriteLine("{0:g}", angolo);
+            sw.WriteLine("{0:g}", angolo);
         }
 
 
@@ -163,9 +163,9 @@ namespace Revit.SDK.Samples.DolwinExport.CS
         }
 
 
-        public override void WriteToFile(System.IO.StreamWriter sr)
+        public override void WriteToFile(System.IO.StreamWriter sw)
         {
-            sr.WriteLine("{0:d}  {1:d}  {2:d}  {3:d}  {4:d}  {5:d}  {6:d}  {7:d}  {8:d}  {9:d}  {10:d}  {11:d}", 
+            sw.WriteLine("{0:d}  {1:d}  {2:d}  {3:d}  {4:d}  {5:d}  {6:d}  {7:d}  {8:d}  {9:d}  {10:d}  {11:d}", 
                 svincolo[0][0],
                 svincolo[0][1],
                 svincolo[0][2],
@@ -288,9 +288,9 @@ namespace Revit.SDK.Samples.DolwinExport.CS
         }
 
 
-        public override void WriteToFile(System.IO.StreamWriter sr)
+        public override void WriteToFile(System.IO.StreamWriter sw)
         {
-            sr.WriteLine("{0:g}       {1:g}", estrini, estrfin);
+            sw.WriteLine("{0:g}       {1:g}", estrini, estrfin);
         }
 
 
@@ -431,11 +431,11 @@ namespace Revit.SDK.Samples.DolwinExport.CS
         /// <summary>
         /// Writes three lines: record number, material, then the three values.
         /// </summary>
-        public override void WriteToFile(System.IO.StreamWriter sr)
+        public override void WriteToFile(System.IO.StreamWriter sw)
         {
-            sr.WriteLine("{0:d}", nome);
-            sr.WriteLine("{0:d}", punmat);
-            sr.WriteLine("{0:g}     {1:g}     {2:g}    ", spemem, spepia, winkle);
+            sw.WriteLine("{0:d}", nome);
+            sw.WriteLine("{0:d}", punmat);
+            sw.WriteLine("{0:g}     {1:g}     {2:g}    ", spemem, spepia, winkle);
         }
 
         public override void ReadFromFile(System.IO.StreamReader sr)

@@ -178,15 +178,15 @@ namespace Revit.SDK.Samples.DolwinExport.CS
         /// height/width/s1, s2/s3/s4, the three areas, and the three inertias. ReadFromFile depends
         /// on this exact order.
         /// </summary>
-        public override void WriteToFile(StreamWriter sr)
+        public override void WriteToFile(StreamWriter sw)
         {
-            sr.WriteLine("{0:d}", nome);
-            sr.WriteLine("{0:c}", tipo);
-            sr.WriteLine("{0:d}", punmat + 1);
-            sr.WriteLine("{0:g}      {1:g}     {2:g}", alte, larg, s1);
-            sr.WriteLine("{0:g}      {1:g}     {2:g}", s2, s3, s4);
-            sr.WriteLine("{0:g}      {1:g}     {2:g}", ar1, ar2, ar3);
-            sr.WriteLine("{0:g}      {1:g}     {2:g}", iner1, iner2, iner3);
+            sw.WriteLine("{0:d}", nome);
+            sw.WriteLine("{0:c}", tipo);
+            sw.WriteLine("{0:d}", punmat + 1);
+            sw.WriteLine("{0:g}      {1:g}     {2:g}", alte, larg, s1);
+            sw.WriteLine("{0:g}      {1:g}     {2:g}", s2, s3, s4);
+            sw.WriteLine("{0:g}      {1:g}     {2:g}", ar1, ar2, ar3);
+            sw.WriteLine("{0:g}      {1:g}     {2:g}", iner1, iner2, iner3);
         }
 
         /// <summary>
