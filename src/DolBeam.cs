@@ -16,7 +16,7 @@ namespace Revit.SDK.Samples.DolwinExport.CS
         public static Int32	numast = 1;
 
 		public DolBeam(
-            Int32 revitname,
+            Int32 revitId,
 			Int32	ini,
 			Int32	fin,
 			Int32	sez,
@@ -25,7 +25,7 @@ namespace Revit.SDK.Samples.DolwinExport.CS
 			Int32	esri
 		)
 		{
-            RevitId = revitname;
+            RevitId = revitId;
             nodo[0] = ini;
 			nodo[1] = fin;
             // A negative section marks a frame with no properties; it gets no number and does not

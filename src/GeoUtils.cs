@@ -673,18 +673,18 @@ namespace Revit.SDK.Samples.DolwinExport.CS
         static public bool PuntoInLato(double px, double py, double l1x, double l1y, double l2x, double l2y)
         {
             double dx, dy, dist;
-            double aste_p_l1;
+            double ascissa;
 
             dx = l2x - l1x;
             dy = l2y - l1y;
 
             // Distance along the side from l1. Positions before l1 + 0.001 or beyond l2 + 0.001
             // are rejected, so points at the starting vertex are excluded.
-            aste_p_l1 = Ascissa(px, py, l1x, l1y, l2x, l2y);
+            ascissa = Ascissa(px, py, l1x, l1y, l2x, l2y);
 
-            if (aste_p_l1 < 0.001)                   // il punto e' al di fuori del lato alla partenza
+            if (ascissa < 0.001)                   // il punto e' al di fuori del lato alla partenza
                 return false;
-            if (aste_p_l1 > Distpian(l1x, l1y, l2x, l2y) + 0.001)  // il punto e' al di fuori del lato alla fine
+            if (ascissa > Distpian(l1x, l1y, l2x, l2y) + 0.001)  // il punto e' al di fuori del lato alla fine
                 return false;
 
             dx = px - l1x;
@@ -692,7 +692,7 @@ namespace Revit.SDK.Samples.DolwinExport.CS
             dist = Math.Sqrt(dx * dx + dy * dy);
             // The point is on the side when its distance from l1 equals its projection, that is,
             // when the perpendicular offset is roughly zero.
-            if (Math.Abs(aste_p_l1 - dist) < tollung)     // il punto e' sul lato
+            if (Math.Abs(ascissa - dist) < tollung)     // il punto e' sul lato
                 return true;
 
             return false;                           // il punto e' al di fuori del lato
@@ -705,18 +705,18 @@ namespace Revit.SDK.Samples.DolwinExport.CS
         /// </summary>
         public static double Ascissa(double px, double py, double p1x, double p1y, double p2x, double p2y)
         {
-            double dx, dy, sks2;
+            double dx, dy, modulo;
 
             dx = p2x - p1x;
             dy = p2y - p1y;
 
-            sks2 = Math.Sqrt(dx * dx + dy * dy);
+            modulo = Math.Sqrt(dx * dx + dy * dy);
 
-            if (sks2 < 0.0000000001)     // il segmento ha modulo nullo
+            if (modulo < 0.0000000001)     // il segmento ha modulo nullo
                 return 1.0E+20;
 
-            dx = dx / sks2;
-            dy = dy / sks2;
+            dx = dx / modulo;
+            dy = dy / modulo;
 
             return (px - p1x) * dx + (py - p1y) * dy;
         }
@@ -730,16 +730,16 @@ namespace Revit.SDK.Samples.DolwinExport.CS
         public static void OrdinaAscissa(ref double[,] leinte, ref int ninte, double intx, double inty)
         {
             int i, j;
-            double akk2, akk3;
+            double ascPunto, ascNuovo;
             // Needs ninte >= 1. Once the insertion changes the first or last entry, the reference
             // line also changes. With a single entry the line runs from it to the new point.
             double finex = ninte > 1 ? leinte[ninte-1, 0] : intx;
             double finey = ninte > 1 ? leinte[ninte-1, 1] : inty;
-            akk3 = Ascissa(intx, inty, leinte[0, 0], leinte[0, 1], finex, finey);
+            ascNuovo = Ascissa(intx, inty, leinte[0, 0], leinte[0, 1], finex, finey);
             for (i = 0; i < ninte; i++)
             {
-                akk2 = Ascissa(leinte[i, 0], leinte[i, 1], leinte[0, 0], leinte[0, 1], finex, finey);
-                if (akk2 > akk3 + 0.000001)
+                ascPunto = Ascissa(leinte[i, 0], leinte[i, 1], leinte[0, 0], leinte[0, 1], finex, finey);
+                if (ascPunto > ascNuovo + 0.000001)
                 {
                     for (j = ninte; j >= i; j--)
                     {
@@ -751,7 +751,7 @@ namespace Revit.SDK.Samples.DolwinExport.CS
                     ninte = ninte + 1;
                     return;
                 }
-                if (Math.Abs(akk2 - akk3) < 0.000001)
+                if (Math.Abs(ascPunto - ascNuovo) < 0.000001)
                 {
                     return;
                 }
