@@ -675,9 +675,6 @@ namespace Revit.SDK.Samples.DolwinExport.CS
             double dx, dy, dist;
             double ascissa;
 
-            dx = l2x - l1x;
-            dy = l2y - l1y;
-
             // Distance along the side from l1. Positions before l1 + 0.001 or beyond l2 + 0.001
             // are rejected, so points at the starting vertex are excluded.
             ascissa = Ascissa(px, py, l1x, l1y, l2x, l2y);
